@@ -20,7 +20,7 @@ namespace CyleFen
 
             stopWatch.Stop();
 
-            MoveMaker(stopWatch.Elapsed.Milliseconds);       
+            MoveMaker((int)stopWatch.ElapsedMilliseconds);       
         }
 
         /// <summary>
@@ -175,9 +175,7 @@ namespace CyleFen
                 thread.Start();
             }
             stopWatch2.Stop();
-            // Elapsed.Milliseconds is only the milliseconds component, 0..999, not the total, so a
-            // phase longer than one second gives a smaller number than it took.
-            Thread.Sleep(Math.Max(0, 700 - timeElapsed-stopWatch2.Elapsed.Milliseconds));
+            Thread.Sleep((int)Math.Max(0, 700 - timeElapsed-stopWatch2.ElapsedMilliseconds));
 
             // Printing happens after the sleep whether or not the threads are done;
             // Environment.Exit then ends the process and any still-running workers with it.
