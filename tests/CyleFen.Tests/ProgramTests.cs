@@ -45,7 +45,7 @@ namespace CyleFen.Tests
         [InlineData("3 2\nAAA\nAAA\nA\n")]
         [InlineData("2 3\nAA\nAA\nAA\nA\n")]
         [InlineData("3 3\nAAA\nAXA\nAAA\nA\n")]
-        [InlineData("3 3\nAAA\nAA\nAAA\nA\n")]
+        [InlineData("3 3\nAAA\nAAAA\nAAA\nA\n")]
         [InlineData("x 3\nAAA\nAAA\nAAA\nA\n")]
         [InlineData("")]
         public void BadInputPrintsError(string input)
