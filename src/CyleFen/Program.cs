@@ -24,9 +24,8 @@ namespace CyleFen
         }
 
         /// <summary>
-        /// The first line holds two integers, read as n then m; m is the number of rows that follow
-        /// and n is the row length, so the arguments to IsValidInput and FillMatrix are swapped on
-        /// purpose to match.
+        /// The first line holds two integers, the row length m and then the row count n; n rows
+        /// follow.
         /// </summary>
         private static void ReadInputMatrix(out bool isValidInput)
         {
@@ -42,27 +41,27 @@ namespace CyleFen
                 // numbers into the wrong slots.
                 string[] values = str.Split(new char[] { '\n', '\r', ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
-                if (!(Int32.TryParse(values[0], out n)))
+                if (!(Int32.TryParse(values[0], out m)))
                 {
                     isValidInput = false;
                 }
-                if (!(Int32.TryParse(values[1], out m)))
+                if (!(Int32.TryParse(values[1], out n)))
                 {
                     isValidInput = false;
                 }
 
-                // A negative m throws here and lands in the catch, which prints "error"; a value
+                // A negative n throws here and lands in the catch, which prints "error"; a value
                 // above 20 reads that many lines before validation rejects it.
-                expectedRows = new string[m];
+                expectedRows = new string[n];
 
-                for (int i = 0; i < m; i++)
+                for (int i = 0; i < n; i++)
                 {
                     expectedRows[i] = Console.ReadLine();
                 }
 
-                // Validation runs only after all m rows are read, so a bad row still consumes the
+                // Validation runs only after all n rows are read, so a bad row still consumes the
                 // rest of the input before failing.
-                if (!IsValidInput(m, n, expectedRows))
+                if (!IsValidInput(n, m, expectedRows))
                 {
                     isValidInput = false;
                 }
@@ -88,7 +87,7 @@ namespace CyleFen
                 return;
             }
 
-            FillMatrix(m, n, expectedRows);
+            FillMatrix(n, m, expectedRows);
         }
 
         /// <summary>
