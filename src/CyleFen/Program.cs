@@ -152,13 +152,13 @@ namespace CyleFen
             Stopwatch stopWatch2 = new Stopwatch();
             stopWatch2.Start();
             int threadCount = Environment.ProcessorCount;
-            listWithAllElemetsForRate = MoveGenerator(matrix, charPlay);
+            listWithAllElementsForRate = MoveGenerator(matrix, charPlay);
 
-            if (listWithAllElemetsForRate.Count > 0)
+            if (listWithAllElementsForRate.Count > 0)
             {
                 // The first candidate is seeded with score 0, so a move is always printed even if
                 // no thread finishes a full search in time.
-                bMove = new BestMove(0, listWithAllElemetsForRate[0]);
+                bMove = new BestMove(0, listWithAllElementsForRate[0]);
             }
             else
             {
@@ -170,7 +170,7 @@ namespace CyleFen
             {
                 // One worker per logical processor; they share a single index into the candidate
                 // list, guarded by locker.
-                Thread thread = new Thread(new ThreadStart(ThreadJoB));
+                Thread thread = new Thread(new ThreadStart(ThreadJob));
                 thread.Start();
             }
             stopWatch2.Stop();
@@ -187,21 +187,21 @@ namespace CyleFen
         /// Each worker takes the next unrated candidate under the lock, searches it outside the
         /// lock, and then records it if it beats the current best.
         /// </summary>
-        static void ThreadJoB()
+        static void ThreadJob()
         {
             int curMoveScore;
             List<Coordinates> listOfCoord;
             char[,] matrixClone;
-            List<float> scorAfter;
+            List<float> scoreAfter;
 
             while (haveTime)
             {
                 lock (locker)
                 {
-                    if (elementnumber < listWithAllElemetsForRate.Count)
+                    if (elementNumber < listWithAllElementsForRate.Count)
                     {
-                        listOfCoord = listWithAllElemetsForRate[elementnumber];
-                        elementnumber++;
+                        listOfCoord = listWithAllElementsForRate[elementNumber];
+                        elementNumber++;
                     }
                     else break;
                 }
@@ -209,7 +209,7 @@ namespace CyleFen
                 // Each candidate is applied to its own copy so the shared matrix stays untouched
                 // for the other threads and for PrintMatrix.
                 matrixClone = (char[,])matrix.Clone();
-                scorAfter = new List<float>();
+                scoreAfter = new List<float>();
 
                 foreach(var moveShape in listOfCoord)
                 {
@@ -218,14 +218,14 @@ namespace CyleFen
 
                 if (charPlay == 'A')
                 {
-                    RecursionCheckMove(matrixClone, 'B', scorAfter);
+                    RecursionCheckMove(matrixClone, 'B', scoreAfter);
                 }
                 else
                 {
-                    RecursionCheckMove(matrixClone, 'A', scorAfter);
+                    RecursionCheckMove(matrixClone, 'A', scoreAfter);
                 }
                 
-                curMoveScore = MakeMoveSocre(scorAfter);
+                curMoveScore = MakeMoveScore(scoreAfter);
 
                 lock (locker)
                 {
@@ -250,16 +250,16 @@ namespace CyleFen
             // A position with no move is the end of the game, and the piece counts decide it.
             if (listAttMoves.Count == 0)
             {
-                int MatrixcountA;
+                int matrixCountA;
                 int matrixCountB;
-                MatrixCounter(matrix, out MatrixcountA, out matrixCountB);
+                MatrixCounter(matrix, out matrixCountA, out matrixCountB);
                 if (charPlay == 'A')
                 {
-                    if (MatrixcountA > matrixCountB)
+                    if (matrixCountA > matrixCountB)
                     {
                         result.Add(1);
                     }
-                    else if (MatrixcountA == matrixCountB)
+                    else if (matrixCountA == matrixCountB)
                     {
                         result.Add((float)0.5);
                     }
@@ -270,11 +270,11 @@ namespace CyleFen
                 }
                 else
                 {
-                    if (MatrixcountA < matrixCountB)
+                    if (matrixCountA < matrixCountB)
                     {
                         result.Add(1);
                     }
-                    else if (MatrixcountA == matrixCountB)
+                    else if (matrixCountA == matrixCountB)
                     {
                         result.Add((float)0.5);
                     }
@@ -335,7 +335,7 @@ namespace CyleFen
             }
         }
 
-        private static int MakeMoveSocre(List<float> list)
+        private static int MakeMoveScore(List<float> list)
         {
             float a = 0;
             for (int i = 0; i < list.Count; i++)
@@ -583,10 +583,10 @@ namespace CyleFen
 
         static char charPlay;
         static char[,] matrix;
-        static List<List<Coordinates>> listWithAllElemetsForRate;
+        static List<List<Coordinates>> listWithAllElementsForRate;
         static BestMove bMove;
         static readonly object locker = new object();
-        static int elementnumber = 0;
+        static int elementNumber = 0;
         static bool haveTime = true;
     }
 }
