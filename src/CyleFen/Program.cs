@@ -261,7 +261,7 @@ namespace CyleFen
                     }
                     else if (matrixCountA == matrixCountB)
                     {
-                        result.Add((float)0.5);
+                        result.Add(0.5f);
                     }
                     else
                     {
@@ -276,7 +276,7 @@ namespace CyleFen
                     }
                     else if (matrixCountA == matrixCountB)
                     {
-                        result.Add((float)0.5);
+                        result.Add(0.5f);
                     }
                     else
                     {
@@ -320,11 +320,9 @@ namespace CyleFen
         {
             A = 0;
             B = 0;
-            char i;
             foreach(char cell in matrix)
             {
-                i = cell;
-                if (i=='A')
+                if (cell=='A')
                 {
                     A++;
                 }
@@ -405,8 +403,8 @@ namespace CyleFen
                             HorizontalVerticalDiagonalMoves.Add(new List<Coordinates>
                             {
                                 new Coordinates(i, j),
-                                new Coordinates((byte)(i + 1), (byte)(j)),
-                                new Coordinates((byte)(i + 2), (byte)(j))
+                                new Coordinates((byte)(i + 1), j),
+                                new Coordinates((byte)(i + 2), j)
                             });
                         }
                     }
@@ -449,7 +447,7 @@ namespace CyleFen
                             Moves.Add(new List<Coordinates>
                             {
                                 new Coordinates(i, j),
-                                new Coordinates((byte)(i + 1), (byte)(j))
+                                new Coordinates((byte)(i + 1), j)
                             });
                         }
                     }
